@@ -1,0 +1,7 @@
+namespace DalleRio.Application.Menu.Import
+{
+    public interface IMenuImporterFactory
+    {
+        IMenuImporter Get(MenuImportSources importSource);
+    }
+}
