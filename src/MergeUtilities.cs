@@ -11,7 +11,7 @@ namespace DalleRio.Application.Menu
 		/// Copies each named property from subObject onto baseObject when the sub value is non-null
 		/// and differs; nulls in subObject never clear base values.
 		/// </summary>
-		internal static void OverrideIfNotEqual<T>( T baseObject, T subObject, params string[] propertyNames )
+		internal static void OverrideIfNotEqual<T>( this T baseObject, T subObject, params string[] propertyNames )
 		{
 			foreach( var propertyName in propertyNames )
 			{
@@ -29,7 +29,7 @@ namespace DalleRio.Application.Menu
 		/// Clears each named property on baseObject whose value equals subObject's, leaving only
 		/// real differences.
 		/// </summary>
-		internal static void SetNullIfEqual<T>( T baseObject, T subObject, params string[] propertyNames )
+		internal static void SetNullIfEqual<T>( this T baseObject, T subObject, params string[] propertyNames )
 		{
 			foreach( var propertyName in propertyNames )
 			{
@@ -66,7 +66,7 @@ namespace DalleRio.Application.Menu
 		/// True when every property of a nullable type is null; non-nullable properties are not
 		/// checked.
 		/// </summary>
-		internal static bool AllNullablePropertiesAreNull<T>( T obj )
+		internal static bool AllNullablePropertiesAreNull<T>( this T obj )
 		{
 			var properties = obj.GetType().GetProperties( BindingFlags.Public | BindingFlags.Instance );
 			var nullableProperties = properties.Where( i => i.PropertyType.IsNullable() ).Select( j => j.Name ).ToArray();

@@ -65,7 +65,7 @@ public abstract class Componentable
     /// Applies the update to the existing component or a fresh one; drops it when the filter says
     /// so, adds a new one only when kept.
     /// </summary>
-    public void UpsertOrRemoveComponent<T>(Action<T> update, Func<T, bool> removeFilter) where T : IComponent, new()
+    public void UpsertOrRemoveComponent<T>(Action<T> insert, Func<T, bool> predicate) where T : IComponent, new()
     {
         var component = GetComponent<T>();
         // Serialized before the update so a changed component can be logged with old and new
@@ -74,9 +74,9 @@ public abstract class Componentable
 
         var newComponent = component ?? new T();
         
-        update(newComponent);
+        insert(newComponent);
 
-        if (removeFilter(newComponent))
+        if (predicate(newComponent))
         {
             if (component.IsNotNull())
             {

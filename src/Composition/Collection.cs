@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using DalleRio.Application.Menu.Serialization;
 
 namespace DalleRio.Application.Menu.Composition;
 

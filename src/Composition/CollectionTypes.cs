@@ -1,7 +1,3 @@
-using DalleRio.Application.Menu.Composition.Choices;
-using DalleRio.Application.Menu.Composition.Products;
-
-
 namespace DalleRio.Application.Menu.Composition
 {
     /// <summary>

@@ -2,7 +2,6 @@ using DalleRio.Application.Localization;
 using DalleRio.Application.Menu.Components;
 using DalleRio.Application.Menu.Import;
 using DalleRio.Application.Menu.Serializers;
-using DalleRio.Application.Menu.Sync.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -31,9 +31,9 @@ public class FlatItem
 
     public bool SoldOut { get; set; }
 
-    public Allergens Allergens { get; set; } = null!;
+    public Allergens Allergens { get; set; }
 
-    public Labels Labels { get; set; } = null!;
+    public Labels Labels { get; set; }
 
     public string? QuickProductCode { get; set; }
 
@@ -52,7 +52,7 @@ public class FlatItem
 
     public WebsiteFeatures WebsiteFeatures { get; set; } = null!;
 
-    public Weekdays Weekdays { get; set; } = null!;
+    public Weekdays Weekdays { get; set; }
 
     public bool GroupOnReceipt { get; set; }
 

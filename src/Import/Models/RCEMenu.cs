@@ -40,6 +40,12 @@ public class RCEProduct
     public List<RCEOption> options { get; set; }
 }
 
+public class RCEPrice
+{
+    public decimal amount { get; set; }
+    public decimal vat { get; set; }
+}
+
 public class RCEOptionGroups
 {
     public int id { get; set; }
