@@ -11,7 +11,7 @@ namespace DalleRio.Application.Menu.Engine
     /// <summary>
     /// Represents the <see cref="MenuEngine"/> class.
     /// </summary>
-    internal class MenuEngine : IMenuEngine
+    internal class MenuEngine : IMenuEngine, IMenuClientEngine
     {
         /// <summary>
         /// Represents the default <see cref="Tax"/>.
@@ -194,10 +194,10 @@ namespace DalleRio.Application.Menu.Engine
         private FlatProduct MapFlatProduct(Collection parent, Item product)
         {
             var flatProduct = MapFlatItem<FlatProduct>(parent, product);
-            // A colour set on the whole menu description wins over any colour found for the
-            // product or its ancestors; the white background with black text default applies only
+            // The nearest colour wins: the product's or its ancestors', then the one set on the
+            // whole menu description; the white background with black text default applies only
             // when neither exists.
-            flatProduct.ProductColor = MenuDescription.GetComponent<ProductColorsComponent>().NotNullAs(i => new FlatColor() { BackgroundColor = i.BackgroundColor, TextColor = i.TextColor }) ?? MenuDescription.GetComponentRecursive<ProductColorsComponent>(product).NotNullAs(i => new FlatColor() { BackgroundColor = i.BackgroundColor, TextColor = i.TextColor }) ?? DefaultProductColor;
+            flatProduct.ProductColor = MenuDescription.GetComponentRecursive<ProductColorsComponent>(product).NotNullAs(i => new FlatColor() { BackgroundColor = i.BackgroundColor, TextColor = i.TextColor }) ?? MenuDescription.GetComponent<ProductColorsComponent>().NotNullAs(i => new FlatColor() { BackgroundColor = i.BackgroundColor, TextColor = i.TextColor }) ?? DefaultProductColor;
             // Choice groups are kept only when both the reference on the product and the
             // referenced collection are available, not deleted and not disabled, and the
             // collection is a choice group. A reference whose collection cannot be found is not
@@ -415,6 +415,16 @@ namespace DalleRio.Application.Menu.Engine
         public Tax GetTax(Guid taxId)
         {
             return MenuMasterData.Tax.Taxes.FirstOrDefault(i => i.Id == taxId);
+        }
+
+        /// <summary>
+        /// Gets the product group of the generated menu with the given id.
+        /// </summary>
+        /// <param name="flatProductGroupId">The flat product group id.</param>
+        /// <returns>The flat product group, or null when there is none.</returns>
+        public FlatProductGroup GetSelectedFlatProductGroup(Guid flatProductGroupId)
+        {
+            return GenerateMenu().ProductGroups.NullAsEnumerable().FirstOrDefault(i => i.Id == flatProductGroupId);
         }
     }
 }
