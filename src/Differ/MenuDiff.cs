@@ -83,11 +83,11 @@ public class MenuDiffSubProductgroup : MenuDiffBase
     public void Diff(MenuDiffSubProductgroup other)
     {
         // The disabled flags are checked before the field comparison. Disabled here but enabled in
-        // other gives Disabled, the reverse gives Added, and only otherwise are the listed
+        // other gives Added, the reverse gives Disabled, and only otherwise are the listed
         // properties compared.
         State = 
-            IsDisabled && !other.IsDisabled ? MenuDiffState.Disabled :
-            !IsDisabled && other.IsDisabled ? MenuDiffState.Added :
+            IsDisabled && !other.IsDisabled ? MenuDiffState.Added :
+            !IsDisabled && other.IsDisabled ? MenuDiffState.Disabled :
             MenuDiffHelper.DiffProperties(this, other, nameof(Name), nameof(Description), nameof(DisplayOrder), nameof(PrintIndividualKitchenReceipt), nameof(IsDisabled));
         DiffAvailability(other);
 
@@ -118,8 +118,8 @@ public class MenuDiffProduct : MenuDiffItem
         // Same disabled/enabled rule as for groups; QuickProductCode is compared only for
         // products, not for choices.
         State =
-            IsDisabled && !other.IsDisabled ? MenuDiffState.Disabled :
-            !IsDisabled && other.IsDisabled ? MenuDiffState.Added :
+            IsDisabled && !other.IsDisabled ? MenuDiffState.Added :
+            !IsDisabled && other.IsDisabled ? MenuDiffState.Disabled :
             MenuDiffHelper.DiffProperties(this, other, nameof(Name), nameof(Description), nameof(PublicId), nameof(QuickProductCode), nameof(DisplayOrder), nameof(SoldOut), nameof(Allergens), nameof(Labels), nameof(GroupOnReceipt), nameof(PrintIndividualKitchenReceipt));
         // Prices are merged before availability; both work per sales area.
         DiffPrices(other);
@@ -154,12 +154,10 @@ public class MenuDiffChoiceGroup : MenuDiffBase
 
     public void Diff(MenuDiffChoiceGroup other)
     {
-        // Name and Description are not compared for choice groups, so renaming one alone leaves it
-        // unchanged.
         State =
-            IsDisabled && !other.IsDisabled ? MenuDiffState.Disabled :
-            !IsDisabled && other.IsDisabled ? MenuDiffState.Added :
-            MenuDiffHelper.DiffProperties(this, other, nameof(MinimalCount), nameof(MaximalCount), nameof(Group), nameof(DisplayOrder));
+            IsDisabled && !other.IsDisabled ? MenuDiffState.Added :
+            !IsDisabled && other.IsDisabled ? MenuDiffState.Disabled :
+            MenuDiffHelper.DiffProperties(this, other, nameof(Name), nameof(Description), nameof(MinimalCount), nameof(MaximalCount), nameof(Group), nameof(DisplayOrder));
 
         foreach (var otherChoice in other.Choices.NullAsEnumerable())
         {
@@ -185,8 +183,8 @@ public class MenuDiffChoice : MenuDiffItem
     public void Diff(MenuDiffChoice other)
     {
         State =
-            IsDisabled && !other.IsDisabled ? MenuDiffState.Disabled :
-            !IsDisabled && other.IsDisabled ? MenuDiffState.Added :
+            IsDisabled && !other.IsDisabled ? MenuDiffState.Added :
+            !IsDisabled && other.IsDisabled ? MenuDiffState.Disabled :
             MenuDiffHelper.DiffProperties(this, other, nameof(Name), nameof(Description), nameof(PublicId), nameof(DisplayOrder), nameof(SoldOut), nameof(Allergens), nameof(Labels), nameof(GroupOnReceipt));
         DiffPrices(other);
         DiffAvailability(other);
