@@ -26,9 +26,7 @@ namespace DalleRio.Application.Menu.Composition
 
             MergeComponents(other);
             
-            // Name is included in the override, so the later Merge call runs on the assigned
-            // value.
-            this.OverrideIfNotEqual(other, nameof(Name), nameof(StartTime), nameof(EndTime));
+            this.OverrideIfNotEqual(other, nameof(StartTime), nameof(EndTime));
             (Name ??= new TranslationableString()).Merge(other.Name);
         }
 
@@ -41,10 +39,8 @@ namespace DalleRio.Application.Menu.Composition
 
             DemergeComponents(other);
             
+            this.SetNullIfEqual(other, nameof(StartTime), nameof(EndTime));
             Name = Name?.Demerge(other.Name);
-            // StartTime and EndTime are copied from other even when they are null.
-            StartTime = other.StartTime;
-            EndTime = other.EndTime;
 
             return this.AllNullablePropertiesAreNull() ? null : this;
         }
