@@ -32,7 +32,8 @@ internal class MenuDiffEngine : IMenuDiffEngine
         var masterData = menuDiffContextMenu.MasterData;
         var menuDescription = menuDiffContextMenu.Description;
         // The requested language is used only when the menu enables it; otherwise the default
-        // language is used, which may be null. The backup falls back to English when no default is set.
+        // language is used, which may be null. The backup falls back to English when no default is
+        // set.
         var language = masterData.EnabledLanguages?.Contains(requestedLanguage) == true ? requestedLanguage : masterData.DefaultLanguage;
         var backupLanguage = masterData.DefaultLanguage ?? SupportedLanguages.English;
 
