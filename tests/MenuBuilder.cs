@@ -2,7 +2,6 @@ using DalleRio.Application.Localization;
 using DalleRio.Application.Menu.Components;
 using DalleRio.Application.Menu.Composition;
 using DalleRio.Application.Menu.Engine;
-using Microsoft.Extensions.DependencyInjection;
 using MenuModel = DalleRio.Application.Menu.Engine.Menu;
 
 namespace DalleRio.Application.Menu.Tests;
@@ -70,8 +69,6 @@ public class MenuBuilder
 
     public static CollectionReference Reference(Collection to) => new() { Id = Guid.NewGuid(), CollectionId = to.Id };
 
-    public MenuModel Menu() => new() { Id = Guid.NewGuid(), Name = "Test", Description = Description, MasterData = MasterData };
-
-    public IMenuEngine Engine(SalesArea? area = null, SupportedLanguages language = SupportedLanguages.EN, IServiceProvider? services = null)
-        => (services ?? Services.Create()).GetRequiredService<IMenuEngineFactory>().Create(Menu(), language, Channel, (area ?? AreaA).Id, Guid.Empty);
+    public IMenuEngine Engine(SalesArea? area = null, SupportedLanguages language = SupportedLanguages.EN)
+        => Services.Get<IMenuEngineFactory>().Create(new MenuModel { Id = Guid.NewGuid(), Name = "Test", Description = Description, MasterData = MasterData }, language, Channel, (area ?? AreaA).Id, Guid.Empty);
 }
