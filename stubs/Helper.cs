@@ -38,10 +38,11 @@ public static class ObjectExtensions
     public static void SetPropertyValueAsNull<T>(this T obj, string propertyName) => obj.SetPropertyValue(propertyName, null);
 
     /// <summary>
-    /// Runs the action for each public property whose type is a T. With recursive, the walk goes on
-    /// into property values and into the elements of lists, each object once.
+    /// Runs the action for each public property whose type is a T. By default (recursive) the walk
+    /// goes on into property values and into the elements of lists, each object once; with recursive
+    /// false it stays on the object's own properties.
     /// </summary>
-    public static void ForEachProperty<T>(this object obj, Action<PropertyInteractor<T>> action, bool recursive = false)
+    public static void ForEachProperty<T>(this object obj, Action<PropertyInteractor<T>> action, bool recursive = true)
         => ForEachProperty(obj, action, recursive, new HashSet<object>(ReferenceEqualityComparer.Instance));
 
     private static void ForEachProperty<T>(object? obj, Action<PropertyInteractor<T>> action, bool recursive, HashSet<object> visited)

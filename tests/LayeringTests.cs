@@ -93,6 +93,7 @@ public class LayeringTests
     {
         var baseId = Guid.NewGuid();
         var entries = _b.Description.GetAllIdentifiablesWith((_, _) => true).ToList();
+        var masterEntries = new Componentable[] { _b.DefaultTax, _b.AreaA, _b.AreaB };
 
         _b.Description.AddBaseMenuInformation(baseId);
         _b.MasterData.AddBaseMenuInformation(baseId);
@@ -100,9 +101,11 @@ public class LayeringTests
         Assert.Equal(5, entries.Count);
         Assert.All(entries, i => Assert.Equal((true, baseId), (i.IsInheritedFromBaseMenu(), i.GetBaseMenuId())));
         Assert.True(_b.MasterData.Tax.IsInheritedFromBaseMenu());
+        Assert.All(masterEntries, i => Assert.True(i.IsInheritedFromBaseMenu()));
         _b.Description.CleanBeforePersisting();
         _b.MasterData.CleanBeforePersisting();
         Assert.All(entries, i => Assert.False(i.IsInheritedFromBaseMenu()));
+        Assert.All(masterEntries, i => Assert.False(i.IsInheritedFromBaseMenu()));
         Assert.False(_b.MasterData.Tax.IsInheritedFromBaseMenu());
         Assert.False(_b.MasterData.IsInheritedFromBaseMenu());
     }

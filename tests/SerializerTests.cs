@@ -37,6 +37,21 @@ public class SerializerTests
     }
 
     [Fact]
+    public void SerializeMasterData_drops_blank_names_and_empty_component_lists_of_nested_entries()
+    {
+        var b = new MenuBuilder();
+        var blank = b.AddTax(" ", 21);
+        b.AreaA.Components = [];
+
+        var json = MenuJsonSerializer.SerializeMasterData(b.MasterData);
+
+        Assert.Null(blank.Name);
+        Assert.Null(b.AreaA.Components);
+        Assert.DoesNotContain("\" \"", json);
+        Assert.DoesNotContain("\"Components\":[]", json);
+    }
+
+    [Fact]
     public void Clean_drops_blank_translations_and_empty_lists_and_Clone_copies()
     {
         var b = new MenuBuilder();

@@ -151,7 +151,7 @@ namespace DalleRio.Application.Menu.Composition
                 {
                     interactor.SetValue(value);
                 }
-            }, true);
+            });
 
             return this;
         }
