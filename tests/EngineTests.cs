@@ -25,7 +25,7 @@ public class EngineTests
         sauces.AddComponent(new ChoiceGroupComponent { MinimalChoiceCount = 0, MaximalChoiceCount = 1 });
         Product(sauces, "Mayo");
         Product(sauces, "Ketchup");
-        burger.CollectionReferences = [Reference(sauces)];
+        burger.CollectionReferences = [Reference(sauces), new CollectionReference { Id = Guid.NewGuid(), CollectionId = Guid.NewGuid() }];
 
         var menu = b.Engine().GenerateMenu();
 
@@ -48,6 +48,9 @@ public class EngineTests
 
         Assert.Null(b.Engine(b.AreaA).GenerateMenu().ProductGroups);
         Assert.Equal("Soup", Assert.Single(Assert.Single(b.Engine(b.AreaB).GenerateMenu().ProductGroups).Products).Name);
+        var stored = new MenuBuilder();
+        stored.Description.Clean();
+        Assert.Null(stored.Engine().GenerateMenu().ProductGroups);
     }
 
     [Fact]

@@ -73,6 +73,9 @@ public class TreeTests
         Assert.Empty(_b.Description.GetAllIdentifiablesWith((_, i) => i.HasComponent<DisplayOrderComponent>()));
         Assert.False(_b.Description.HasComponent<DisplayOrderComponent>());
         Assert.NotNull(_food.GetComponent<KitchenStationsComponent>());
+        var stored = new MenuDescription().Clean();
+        stored.RemoveAllComponentsOfType<DisplayOrderComponent>();
+        Assert.Null(stored.Collections);
     }
 
     [Fact]

@@ -70,7 +70,7 @@ namespace DalleRio.Application.Menu.Composition
                 RemoveComponent(component);
             }
 
-            foreach (Collection collection in Collections)
+            foreach (Collection collection in Collections.NullAsEnumerable())
             {
                 foreach (T component in collection.GetComponents<T>().NullAsEnumerable().Where(filter))
                 {

@@ -126,7 +126,7 @@ namespace DalleRio.Application.Menu.Engine
                 SalesChannelId = SalesChannelId,
                 SalesAreaId = SalesAreaId,
                 ProductLineId = ProductLineId,
-                ProductGroups = MenuDescription.Collections.Where(i => i.CollectionType == CollectionTypes.ProductGroup && i.IsAvailable(MenuDescription, SalesChannelId, SalesAreaId)).Select(i => MapFlatProductGroup(i)).Where(i => i.IsNotNull() && (i.Products.IsNotNullOrEmpty() || i.SubProductGroups.IsNotNullOrEmpty())).OrderBy(i => i.DisplayOrder).ThenBy(i => i.Name).AnyAsListOrNull(),
+                ProductGroups = MenuDescription.Collections.NullAsEnumerable().Where(i => i.CollectionType == CollectionTypes.ProductGroup && i.IsAvailable(MenuDescription, SalesChannelId, SalesAreaId)).Select(i => MapFlatProductGroup(i)).Where(i => i.IsNotNull() && (i.Products.IsNotNullOrEmpty() || i.SubProductGroups.IsNotNullOrEmpty())).OrderBy(i => i.DisplayOrder).ThenBy(i => i.Name).AnyAsListOrNull(),
             };
         }
 
@@ -200,9 +200,9 @@ namespace DalleRio.Application.Menu.Engine
             flatProduct.ProductColor = MenuDescription.GetComponentRecursive<ProductColorsComponent>(product).NotNullAs(i => new FlatColor() { BackgroundColor = i.BackgroundColor, TextColor = i.TextColor }) ?? MenuDescription.GetComponent<ProductColorsComponent>().NotNullAs(i => new FlatColor() { BackgroundColor = i.BackgroundColor, TextColor = i.TextColor }) ?? DefaultProductColor;
             // Choice groups are kept only when both the reference on the product and the
             // referenced collection are available, not deleted and not disabled, and the
-            // collection is a choice group. A reference whose collection cannot be found is not
-            // filtered before its flags are read.
-            flatProduct.ChoiceGroups = product.CollectionReferences.NullAsEnumerable().Where(i => i.IsAvailable(MenuDescription, SalesChannelId, SalesAreaId) && i.IsDeleted.NullAsFalse() == false && i.IsDisabled.NullAsFalse() == false).Select(i => new { Collection = MenuDescription.GetCollection(i), CollectionReference = i }).Where(i => i.Collection.IsDeleted.NullAsFalse() == false && i.Collection.IsDisabled.NullAsFalse() == false && i.Collection.IsAvailable(MenuDescription, SalesChannelId, SalesAreaId) && i.Collection.CollectionType is CollectionTypes.ChoiceGroup).Select(i => MapChoiceGroup(i.Collection, i.CollectionReference)).NullAsEnumerable().OrderBy(i => i.DisplayOrder).ThenBy(i => i.Name).AnyAsListOrNull();
+            // collection is a choice group. A reference whose collection cannot be found is
+            // dropped.
+            flatProduct.ChoiceGroups = product.CollectionReferences.NullAsEnumerable().Where(i => i.IsAvailable(MenuDescription, SalesChannelId, SalesAreaId) && i.IsDeleted.NullAsFalse() == false && i.IsDisabled.NullAsFalse() == false).Select(i => new { Collection = MenuDescription.GetCollection(i), CollectionReference = i }).Where(i => i.Collection.IsNotNull() && i.Collection.IsDeleted.NullAsFalse() == false && i.Collection.IsDisabled.NullAsFalse() == false && i.Collection.IsAvailable(MenuDescription, SalesChannelId, SalesAreaId) && i.Collection.CollectionType is CollectionTypes.ChoiceGroup).Select(i => MapChoiceGroup(i.Collection, i.CollectionReference)).NullAsEnumerable().OrderBy(i => i.DisplayOrder).ThenBy(i => i.Name).AnyAsListOrNull();
             flatProduct.WebsiteFeatures = product.GetComponent<WebsiteFeaturesComponent>().NotNullAs(i => i.WebsiteFeatures);
             // Start from every day allowed; each weekdays component found for the product or its
             // ancestors can only narrow this set, never widen it.
