@@ -55,6 +55,7 @@ public class LayeringTests
         var block = branch.TimeBlockData.TimeBlocks[0];
         block.EndTime = TimeSpan.FromHours(15);
         block.Name.Set(SupportedLanguages.NL, "Middag");
+        branch.PublicIdGeneratorOptions.AutoGenerate = false;
 
         var demerged = branch.Demerge(_b.MasterData.Clone());
 
@@ -66,6 +67,7 @@ public class LayeringTests
         var mergedBlock = merged.TimeBlockData.TimeBlocks[0];
         Assert.Equal((TimeSpan.FromHours(11), TimeSpan.FromHours(15)), (mergedBlock.StartTime, mergedBlock.EndTime));
         Assert.Equal(("Lunch", "Middag"), (mergedBlock.Name[SupportedLanguages.EN], mergedBlock.Name[SupportedLanguages.NL]));
+        Assert.False(merged.PublicIdGeneratorOptions.AutoGenerate);
     }
 
     [Fact]

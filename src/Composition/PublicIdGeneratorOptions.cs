@@ -6,7 +6,7 @@ namespace DalleRio.Application.Menu.Composition
         /// Defaults apply when the options are created without values: auto-generation is on and
         /// IDs count up.
         /// </summary>
-        public bool AutoGenerate { get; set; } = true;
+        public bool? AutoGenerate { get; set; } = true;
 
         public string Prefix { get; set; }
 
