@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Text;
 using DalleRio.Application.Localization;
 using DalleRio.Application.Menu.Components;
@@ -23,6 +24,12 @@ public class ImporterTests
         string[][] all = [["Group", "Name", "Description", "Choice", "Choice group", "Price"], .. rows];
         for (var row = 0; row < all.Length; row++)
         {
+            // An empty row is left out of the sheet, as a spreadsheet leaves a blank row.
+            if (all[row].Length == 0)
+            {
+                continue;
+            }
+
             var sheetRow = sheet.CreateRow(row);
             for (var cell = 0; cell < all[row].Length; cell++)
             {
@@ -64,6 +71,22 @@ public class ImporterTests
     }
 
     [Fact]
+    public async Task Excel_import_skips_an_empty_row_and_fills_stored_groups_that_have_no_items()
+    {
+        _b.Group("Drinks");
+        _b.Group("Soups");
+        _b.Group("Bread", CollectionTypes.ChoiceGroup);
+        _b.Description.Clean();
+
+        await Import(MenuImportSources.Excel, Workbook(["Soups", "Tomato soup", "", "", "", "3"], [], ["", "", "", "White bread", "Bread", "0.50"]));
+
+        var soup = Assert.Single(Collection("Soups").Items!);
+        Assert.Equal(10, soup.GetDisplayOrder());
+        Assert.Equal(Collection("Bread").Id, Assert.Single(soup.CollectionReferences!).CollectionId);
+        Assert.Equal((string?)"White bread", Assert.Single(Collection("Bread").Items!).Name[SupportedLanguages.EN]);
+    }
+
+    [Fact]
     public async Task RCE_import_builds_groups_sub_groups_choice_groups_taxes_and_public_ids()
     {
         await Import(MenuImportSources.RCEMenuIntegration, """
@@ -87,6 +110,20 @@ public class ImporterTests
         Assert.Equal("201", Assert.Single(sauce.Items!).PublicId);
         var added = Assert.Single(_b.MasterData.Tax.Taxes, i => i.Percentage == 21);
         Assert.Equal(added.Id, Assert.Single(Collection("Drinks").Items!).TaxId);
+    }
+
+    [Fact]
+    public async Task RCE_import_gives_each_group_its_own_sub_group_of_a_shared_name()
+    {
+        await Import(MenuImportSources.RCEMenuIntegration, """
+            { "submenus": [
+              { "name": "Lunch", "submenus": [ { "name": "Specials", "products": [ { "id": 1, "name": "Soup", "price": { "amount": 4, "vat": 9 } } ] } ] },
+              { "name": "Dinner", "submenus": [ { "name": "Specials", "products": [ { "id": 2, "name": "Steak", "price": { "amount": 20, "vat": 9 } } ] } ] } ] }
+            """);
+
+        Collection SubGroupOf(string name) => _b.Description.GetReferencedCollections(Collection(name).CollectionReferences!).Single();
+        Assert.Equal((string?)"Soup", Assert.Single(SubGroupOf("Lunch").Items!).Name[SupportedLanguages.EN]);
+        Assert.Equal((string?)"Steak", Assert.Single(SubGroupOf("Dinner").Items!).Name[SupportedLanguages.EN]);
     }
 
     [Fact]
@@ -146,6 +183,23 @@ public class ImporterTests
         Assert.Equal(Allergens.Egg | Allergens.Milk, pancake.GetComponent<AllergensComponent>()!.Allergens);
         Assert.Equal(Labels.Vegetarian, pancake.GetComponent<LabelsComponent>()!.Labels);
         Assert.Equal(("Pancake", "Pannenkoek"), (pancake.Name[SupportedLanguages.EN], pancake.Name[SupportedLanguages.NL]));
+    }
+
+    [Fact]
+    public async Task Apicbase_import_reads_a_tax_with_a_decimal_point_whatever_the_culture()
+    {
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("nl-NL");
+        try
+        {
+            await Import(MenuImportSources.ApicbaseMenuIntegration, """{ "courses": [ { "name": "Mains", "recipes": [ { "id": "r1", "name": "Pasta", "category": "Dish", "tax": "5.5" } ] } ] }""");
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+
+        Assert.Equal(5.5m, _b.MasterData.Tax.Taxes.Single(i => i.Id == Collection("Dish").Items![0].TaxId).Percentage);
     }
 
     [Fact]

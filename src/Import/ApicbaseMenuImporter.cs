@@ -123,7 +123,7 @@ namespace DalleRio.Application.Menu.Import
 					recipe.Name,
 					recipe.Description,
 					recipe.CurrentSellPrice?.pricing ?? 0,
-					recipe.Tax.IsNullOrEmpty() ? defaultTax : decimal.Parse( recipe.Tax! ),
+					recipe.Tax.IsNullOrEmpty() ? defaultTax : decimal.Parse( recipe.Tax!, System.Globalization.CultureInfo.InvariantCulture ),
 					recipe.MainImage?.full_image_url,
 					recipe.Id,
 					null,

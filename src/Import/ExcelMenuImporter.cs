@@ -41,6 +41,12 @@ public class ExcelMenuImporter : MenuImporterBase, IMenuImporter
             for (int row = 1; row <= sheet.LastRowNum; row++)
             {
                 IRow productRow = sheet.GetRow(row);
+                // An empty row has no row object and is skipped.
+                if (productRow is null)
+                {
+                    continue;
+                }
+
                 // Columns: 0 product group, 1 name, 2 description, 3 choice, 4 choice group, 5
                 // price. StringCellValue throws on numeric cells, so the price must be stored as
                 // text.

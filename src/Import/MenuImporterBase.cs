@@ -79,7 +79,7 @@ public class MenuImporterBase
 
         // A choice whose name already exists in the group is reused, and its price and tax stay as
         // they are.
-        return choiceGroup.Items.FirstOrDefault (x => x.Name.GetTranslation (language, language) == name)
+        return choiceGroup.Items.NullAsEnumerable().FirstOrDefault (x => x.Name.GetTranslation (language, language) == name)
             ?? AddItem (
                 name: name,
                 description: description,
@@ -98,7 +98,7 @@ public class MenuImporterBase
     {
         Item? product = menuDescription.Collections?
             .Where (x => x.CollectionType is CollectionTypes.ProductGroup or CollectionTypes.SubProductGroup)
-            .SelectMany (x => x.Items)
+            .SelectMany (x => x.Items.NullAsEnumerable())
             .FirstOrDefault (x => x.Id == productId);
 
         // Looked up across all collections regardless of type; a reference is only added when the
@@ -126,10 +126,11 @@ public class MenuImporterBase
         SupportedLanguages? language = menuMasterData.DefaultLanguage ?? SupportedLanguages.English;
 
         // Collections are keyed by type and default-language name, so the same name may exist once
-        // per type.
+        // per type, and a sub group once per parent.
         Collection? collection = menuDescription.Collections?.FirstOrDefault (x =>
             x.CollectionType == collectionType
             && x.Name.GetTranslation (language, language) == name
+            && (parent is null || parent.CollectionReferences.NullAsEnumerable().Any (r => r.CollectionId == x.Id))
         );
 
         if (collection is null)
@@ -220,7 +221,7 @@ public class MenuImporterBase
 
         if (!displayOrder.HasValue)
         {
-            int lastDisplayOrder = collection.Items.MaxBy(x => x.GetDisplayOrder(0))?.GetDisplayOrder(0) ?? 0;
+            int lastDisplayOrder = collection?.Items.NullAsEnumerable().MaxBy(x => x.GetDisplayOrder(0))?.GetDisplayOrder(0) ?? 0;
             displayOrderValue = lastDisplayOrder + 10;
             displayOrder = displayOrderValue;
         }
