@@ -22,7 +22,7 @@ namespace DalleRio.Application.Menu.Serializers
 			reader.Read();
 
 			//Read inside an IComponent instance
-			var componentType = ComponentMap.GetComponentType( ( ComponentTypes )reader.GetInt32() );
+			var componentType = ComponentMap.GetComponentType( ( ComponentTypes )reader.GetInt32() ) ?? throw new JsonException( "Unknown component type." );
 
 			//Move from
 			//"type", int

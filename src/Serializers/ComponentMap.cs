@@ -47,8 +47,7 @@ namespace DalleRio.Application.Menu.Serializers
 
 		internal static Type? GetComponentType( ComponentTypes componentType )
 		{
-			// Returns null for an unregistered id, which the converter then passes to Deserialize
-			// as the target type.
+			// Returns null for an unregistered id, which the converter reports as a JsonException.
 			if( Map.ContainsKey( componentType ) )
 				return Map[componentType];
 
