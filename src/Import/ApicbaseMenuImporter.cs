@@ -23,8 +23,8 @@ namespace DalleRio.Application.Menu.Import
 		public Task<bool> ImportAsync( Stream stream, MenuMasterData menuMasterData, MenuDescription menuDescription )
 		{
 			// Reads the whole stream into memory; the stream is not disposed here.
-			var str = new StreamReader( stream ).ReadToEnd();
-			var apicbaseMenu = JsonSerializer.Deserialize<ApicbaseMenuModel>( str )!;
+			var json = new StreamReader( stream ).ReadToEnd();
+			var apicbaseMenu = JsonSerializer.Deserialize<ApicbaseMenuModel>( json )!;
 
 			//Check some conditions...
 			if( apicbaseMenu.Courses.IsEmpty() )
@@ -95,17 +95,17 @@ namespace DalleRio.Application.Menu.Import
 				}
 				else
 				{
-					foreach( var groupBy in apicbaseRecipes.GroupBy( x => x.SubCategory ) )
+					foreach( var subCategoryRecipes in apicbaseRecipes.GroupBy( x => x.SubCategory ) )
 					{
 						var subCollection =
 							AddOrGetProductGroup(
-								groupBy.Key,
+								subCategoryRecipes.Key,
 								0,
 								topLevelCollection,
 								menuMasterData,
 								menuDescription );
 
-						AddProducts( groupBy.ToList(), subCollection, menuMasterData, menuDescription, defaultTax.Percentage );
+						AddProducts( subCategoryRecipes.ToList(), subCollection, menuMasterData, menuDescription, defaultTax.Percentage );
 					}
 
 
@@ -115,7 +115,7 @@ namespace DalleRio.Application.Menu.Import
 			return Task.FromResult( true );
 		}
 
-		private void AddProducts( System.Collections.Generic.List<ApicbaseRecipeModel> apicbaseRecipes, Collection productGroup, MenuMasterData menuMasterData, MenuDescription menuDescription, decimal? defaultTax )
+		private void AddProducts( List<ApicbaseRecipeModel> apicbaseRecipes, Collection productGroup, MenuMasterData menuMasterData, MenuDescription menuDescription, decimal? defaultTax )
 		{
 			foreach( var recipe in apicbaseRecipes )
 			{

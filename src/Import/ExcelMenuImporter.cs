@@ -61,7 +61,7 @@ public class ExcelMenuImporter : MenuImporterBase, IMenuImporter
                 // columns.
                 if (productGroup.IsNotNullOrWhiteSpace())
                 {
-                    Collection produGroup = AddOrGetProductGroup (
+                    Collection productGroupCollection = AddOrGetProductGroup (
                         name: productGroup,
                         displayOrder: null,
                         parent: null,
@@ -76,14 +76,14 @@ public class ExcelMenuImporter : MenuImporterBase, IMenuImporter
                         imageUrl: null,
                         publicId: null,
                         displayOrder: null,
-                        productGroup: produGroup,
+                        productGroup: productGroupCollection,
                         menuMasterData: menuMasterData,
                         menuDescription: menuDescription
                     );
                 }
                 else if (choiceGroup.IsNotNullOrWhiteSpace())
                 {
-                    Collection choiceG = AddOrGetChoiceGroup (
+                    Collection choiceGroupCollection = AddOrGetChoiceGroup (
                         name: choiceGroup,
                         displayOrder: null,
                         menuMasterData: menuMasterData,
@@ -98,14 +98,14 @@ public class ExcelMenuImporter : MenuImporterBase, IMenuImporter
                         imageUrl: null,
                         publicId: null,
                         displayOrder: null,
-                        choiceGroup: choiceG,
+                        choiceGroup: choiceGroupCollection,
                         menuMasterData: menuMasterData,
                         menuDescription: menuDescription);
 
                     // Repeating the same group for one product adds no second reference.
                     AddChoiceGroupToProduct (
                         productId: product.Id,
-                        choiceGroupId: choiceG.Id,
+                        choiceGroupId: choiceGroupCollection.Id,
                         menuMasterData: menuMasterData,
                         menuDescription: menuDescription
                     );

@@ -103,7 +103,7 @@ public class MenuImporterBase
 
         // Looked up across all collections regardless of type; a reference is only added when the
         // product exists.
-        Collection? ChoiceGroup = menuDescription.Collections?.FirstOrDefault (x => x.Id == choiceGroupId);
+        Collection? choiceGroup = menuDescription.Collections?.FirstOrDefault (x => x.Id == choiceGroupId);
 
         if (product is not null && !product.CollectionReferences.NullAsEnumerable().Any(x => x.CollectionId == choiceGroupId)) {
              (product.CollectionReferences ??= new List<CollectionReference>())
@@ -114,7 +114,7 @@ public class MenuImporterBase
                     Components = new List<IComponent> {
                         new DisplayOrderComponent {
                             Id = Guid.NewGuid (),
-                            DisplayOrder = ChoiceGroup!.GetDisplayOrder()
+                            DisplayOrder = choiceGroup!.GetDisplayOrder()
                         }
                     }
                 });
@@ -217,13 +217,11 @@ public class MenuImporterBase
         // Looked up before the item is added, so the maximum covers only existing items: the first
         // item gets 10.
         Collection? collection = menuDescription.Collections!.FirstOrDefault (x => x.Id == collectionId);
-        int displayOrderValue = displayOrder.GetValueOrDefault ();
 
         if (!displayOrder.HasValue)
         {
             int lastDisplayOrder = collection?.Items.NullAsEnumerable().MaxBy(x => x.GetDisplayOrder(0))?.GetDisplayOrder(0) ?? 0;
-            displayOrderValue = lastDisplayOrder + 10;
-            displayOrder = displayOrderValue;
+            displayOrder = lastDisplayOrder + 10;
         }
 
         item.UpsertOrRemoveComponent<DisplayOrderComponent> (
