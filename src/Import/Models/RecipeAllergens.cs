@@ -30,14 +30,14 @@ public class RecipeAllergens
 	[JsonPropertyName("soy")]
 	public string Soy { get; set; }
 	[JsonPropertyName("sulfites")]
-	public string Sulphide { get; set; }
+	public string Sulphite { get; set; }
 	/// <summary>
 	/// Each allergen marked CONTAINS sets its own bit; bit 0x2 is never set here. For example, egg
 	/// plus soy gives 0x4 | 0x1000 = 0x1004.
 	/// </summary>
 	public Allergens GetAllergens()
 	{
-		return (Allergens)((IsContains(Celery) ? 0x1L : 0L) | (IsContains(Egg) ? 0x4L : 0L) | (IsContains(Fish) ? 0x8L : 0L) | (IsContains(Gluten) ? 0x10L : 0L) | (IsContains(Lupine) ? 0x20L : 0L) | (IsContains(MilkDairy) ? 0x40L : 0L) | (IsContains(Mollusc) ? 0x80L : 0L) | (IsContains(Mustard) ? 0x100L : 0L) | (IsContains(Nut) ? 0x200L : 0L) | (IsContains(Peanut) ? 0x400L : 0L) | (IsContains(Sesame) ? 0x800L : 0L) | (IsContains(Soy) ? 0x1000L : 0L) | (IsContains(Sulphide) ? 0x2000L : 0L));
+		return (IsContains(Celery) ? Allergens.Celery : Allergens.None) | (IsContains(Egg) ? Allergens.Egg : Allergens.None) | (IsContains(Fish) ? Allergens.Fish : Allergens.None) | (IsContains(Gluten) ? Allergens.Gluten : Allergens.None) | (IsContains(Lupine) ? Allergens.Lupin : Allergens.None) | (IsContains(MilkDairy) ? Allergens.Milk : Allergens.None) | (IsContains(Mollusc) ? Allergens.Molluscs : Allergens.None) | (IsContains(Mustard) ? Allergens.Mustard : Allergens.None) | (IsContains(Nut) ? Allergens.Nuts : Allergens.None) | (IsContains(Peanut) ? Allergens.Peanuts : Allergens.None) | (IsContains(Sesame) ? Allergens.Sesame : Allergens.None) | (IsContains(Soy) ? Allergens.Soya : Allergens.None) | (IsContains(Sulphite) ? Allergens.Sulphite : Allergens.None);
 	}
 	/// <summary>
 	/// Enum.Parse is case-sensitive and throws on null or unknown names. Every allergen field must
@@ -45,6 +45,6 @@ public class RecipeAllergens
 	/// </summary>
 	private static bool IsContains(string allergen)
 	{
-		return (AllergenTypes)Enum.Parse(typeof(AllergenTypes), allergen) == AllergenTypes.CONTAINS;
+		return Enum.Parse<AllergenTypes>(allergen) == AllergenTypes.CONTAINS;
 	}
 }

@@ -17,6 +17,6 @@ public class RecipeLabels
 	/// </summary>
 	public Labels GetLabels()
 	{
-		return (Labels)((Alcohol ? 0x8L : 0L) | (Vegan ? 0x100L : 0L) | (Vegetarian ? 0x200L : 0L) | (Halal ? 0x400L : 0L));
+		return (Alcohol ? Labels.Alcohol : Labels.None) | (Vegan ? Labels.Vegan : Labels.None) | (Vegetarian ? Labels.Vegetarian : Labels.None) | (Halal ? Labels.Halal : Labels.None);
 	}
 }
