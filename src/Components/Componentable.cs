@@ -161,15 +161,15 @@ public abstract class Componentable
 
         foreach (var otherComponent in other.Components.NullAsEnumerable().ToList())
         {
-            var theComponent = Components.NullAsEnumerable().FirstOrDefault(i => i.Id == otherComponent.Id);
+            var component = Components.NullAsEnumerable().FirstOrDefault(i => i.Id == otherComponent.Id);
 
-            if (theComponent.IsNull())
+            if (component.IsNull())
             {
                 (Components ??= new()).Add(otherComponent);
             }
             else
             {
-                theComponent.Merge(otherComponent);
+                component.Merge(otherComponent);
             }
         }
     }

@@ -48,29 +48,29 @@ public class Collection : NamedIdentifiable
         // reference, not copied, so later changes to them are shared with the overlay.
         foreach (Item otherItem in other!.Items.NullAsEnumerable().ToList()!)
         {
-            Item? i = Items.NullAsEnumerable().FirstOrDefault(i => i.Id == otherItem.Id);
+            Item? item = Items.NullAsEnumerable().FirstOrDefault(i => i.Id == otherItem.Id);
 
-            if (i.IsNull())
+            if (item.IsNull())
             {
                 (Items ??= new()).Add(otherItem!);
             }
             else
             {
-                i.Merge(otherItem!);
+                item.Merge(otherItem!);
             }
         }
         
         foreach (CollectionReference otherCollectionReference in other!.CollectionReferences.NullAsEnumerable().ToList()!)
         {
-            CollectionReference? i = CollectionReferences.NullAsEnumerable().FirstOrDefault(i => i.Id == otherCollectionReference.Id);
+            CollectionReference? collectionReference = CollectionReferences.NullAsEnumerable().FirstOrDefault(i => i.Id == otherCollectionReference.Id);
 
-            if (i.IsNull())
+            if (collectionReference.IsNull())
             {
                 (CollectionReferences ??= new()).Add(otherCollectionReference!);
             }
             else
             {
-                i.Merge(otherCollectionReference!);
+                collectionReference.Merge(otherCollectionReference!);
             }
         }
     }

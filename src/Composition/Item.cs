@@ -56,15 +56,15 @@ public class Item : NamedIdentifiable
         // created if it was null.
         foreach (CollectionReference otherCollectionReference in other!.CollectionReferences.NullAsEnumerable())
         {
-            CollectionReference? i = CollectionReferences.NullAsEnumerable().FirstOrDefault(i => i.Id == otherCollectionReference.Id);
+            CollectionReference? collectionReference = CollectionReferences.NullAsEnumerable().FirstOrDefault(i => i.Id == otherCollectionReference.Id);
 
-            if (i.IsNull())
+            if (collectionReference.IsNull())
             {
                 (CollectionReferences ??= new()).Add(otherCollectionReference!);
             }
             else
             {
-                i.Merge(otherCollectionReference!);
+                collectionReference.Merge(otherCollectionReference!);
             }
         }
     }

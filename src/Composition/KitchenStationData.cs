@@ -30,15 +30,15 @@ public class KitchenStationData : Componentable
         // Stations with no match by Id are appended as the same instance from the overlay.
         foreach (KitchenStation otherKitchenStation in other!.KitchenStations.NullAsEnumerable())
         {
-            KitchenStation? i = KitchenStations.NullAsEnumerable().FirstOrDefault(i => i.Id == otherKitchenStation.Id);
+            KitchenStation? kitchenStation = KitchenStations.NullAsEnumerable().FirstOrDefault(i => i.Id == otherKitchenStation.Id);
 
-            if (i.IsNull())
+            if (kitchenStation.IsNull())
             {
                 (KitchenStations ??= []).Add(otherKitchenStation);
             }
             else
             {
-                i.Merge(otherKitchenStation);
+                kitchenStation.Merge(otherKitchenStation);
             }
         }
     }

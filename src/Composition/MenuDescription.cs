@@ -167,9 +167,8 @@ namespace DalleRio.Application.Menu.Composition
             while (true)
             {
                 components.AddRange(current.GetComponents<T>());
-                Identifiable? parent = GetParent(current);
-                current = parent;
-                if (parent == null)
+                current = GetParent(current);
+                if (current == null)
                 {
                     break;
                 }
@@ -209,9 +208,8 @@ namespace DalleRio.Application.Menu.Composition
                     return component;
                 }
 
-                Identifiable? parent = GetParent(current);
-                current = parent;
-                if (parent == null)
+                current = GetParent(current);
+                if (current == null)
                 {
                     break;
                 }
@@ -437,9 +435,8 @@ namespace DalleRio.Application.Menu.Composition
                     return t;
                 }
                 
-                Identifiable? parent = GetParent(current);
-                current = parent;
-                if (parent == null)
+                current = GetParent(current);
+                if (current == null)
                 {
                     break;
                 }

@@ -9,11 +9,11 @@ public class TranslationableString
 {
     public Dictionary<SupportedLanguages, string> Translations { get; set; } = new();
 
-    public string? this[SupportedLanguages langauge]
+    public string? this[SupportedLanguages language]
     {
         // A missing language reads as an empty string, not null.
-        get => Translations.GetValueOrDefault(langauge, string.Empty);
-        set => Translations[langauge] = value;
+        get => Translations.GetValueOrDefault(language, string.Empty);
+        set => Translations[language] = value;
     }
 
     /// <summary>
@@ -74,10 +74,10 @@ public static class TranslationableStringExtensionMethods
     /// Fallback order: requested language, then default, then English for either null, then the
     /// first stored entry, then empty string.
     /// </summary>
-    public static string GetTranslation(this TranslationableString? translationableString, SupportedLanguages? requestedLangauge, SupportedLanguages? defaultLanguage) =>
+    public static string GetTranslation(this TranslationableString? translationableString, SupportedLanguages? requestedLanguage, SupportedLanguages? defaultLanguage) =>
         translationableString.IsNull() || translationableString.Translations.IsNullOrEmpty()
             ? string.Empty
-            : translationableString.Translations.GetValueOrDefault(requestedLangauge ?? SupportedLanguages.English)
+            : translationableString.Translations.GetValueOrDefault(requestedLanguage ?? SupportedLanguages.English)
               ?? translationableString.Translations.GetValueOrDefault(defaultLanguage ?? SupportedLanguages.English)
               ?? translationableString.Translations.FirstOrDefault().Value
               ?? string.Empty;

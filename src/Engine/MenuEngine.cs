@@ -249,8 +249,7 @@ namespace DalleRio.Application.Menu.Engine
         /// <returns>The flat choice item.</returns>
         private FlatChoiceItem MapChoiceItem(Collection parent, Item choice)
         {
-            var item = MapFlatItem<FlatChoiceItem>(parent, choice);
-            return item;
+            return MapFlatItem<FlatChoiceItem>(parent, choice);
         }
 
         /// <summary>
