@@ -94,7 +94,7 @@ internal class MenuDiffEngine : IMenuDiffEngine
                     // product is never listed in both places.
                     productGroup.Products = collection.Items
                         .NullAsEnumerable()
-                        .SelectIf(_ => !hasSubProductGroups && _.Any(), i =>
+                        .SelectIf(i => !hasSubProductGroups && i.Any(), i =>
                             GenerateProduct(null, collection, i))
                         .NullAsEnumerable()
                         .OrderBy(i => i.DisplayOrder)
@@ -211,7 +211,7 @@ internal class MenuDiffEngine : IMenuDiffEngine
                     T Generate<T>(Item item)
                         where T : MenuDiffItem, new()
                     {
-                        var diffProduct = new T
+                        var diffItem = new T
                         {
                             MenuDiffAvailabilities = salesAreaIds.Select(i => new MenuDiffAvailability
                             {
@@ -221,25 +221,25 @@ internal class MenuDiffEngine : IMenuDiffEngine
                             }).ToList()
                         };
 
-                        diffProduct.State = item.IsDeleted == true || item.IsDisabled != true ? initialState : MenuDiffState.Disabled;
-                        diffProduct.Id = item.Id;
-                        diffProduct.PublicId = item.PublicId;
-                        diffProduct.Description = item.Description.GetTranslation(language, backupLanguage);
-                        diffProduct.Name = item.Name.GetTranslation(language, backupLanguage);
-                        diffProduct.DisplayOrder = item.GetDisplayOrder();
-                        diffProduct.Prices = GenerateProductPrices(item);
+                        diffItem.State = item.IsDeleted == true || item.IsDisabled != true ? initialState : MenuDiffState.Disabled;
+                        diffItem.Id = item.Id;
+                        diffItem.PublicId = item.PublicId;
+                        diffItem.Description = item.Description.GetTranslation(language, backupLanguage);
+                        diffItem.Name = item.Name.GetTranslation(language, backupLanguage);
+                        diffItem.DisplayOrder = item.GetDisplayOrder();
+                        diffItem.Prices = GenerateProductPrices(item);
                         // A product is sold out if any SoldOutComponent found recursively marks it
                         // sold out; a null flag counts as not sold out.
-                        diffProduct.SoldOut = menuDescription.GetComponentsRecursive<SoldOutComponent>(item).NullAsEnumerable().Any(new Func<SoldOutComponent, bool>(i => i.IsSoldOut.NullAsFalse()));
+                        diffItem.SoldOut = menuDescription.GetComponentsRecursive<SoldOutComponent>(item).NullAsEnumerable().Any(i => i.IsSoldOut.NullAsFalse());
                         // When no component is found, allergens and labels default to 0.
-                        diffProduct.Allergens = menuDescription.GetComponentRecursive<AllergensComponent>(item)?.Allergens ?? 0;
-                        diffProduct.Labels = menuDescription.GetComponentRecursive<LabelsComponent>(item)?.Labels ?? 0;
-                        diffProduct.GroupOnReceipt = menuDescription.GetComponentRecursive<GroupOnReceiptComponent>(item)?.Enabled ?? false;
-                        diffProduct.PrintIndividualKitchenReceipt = menuDescription.GetComponentRecursive<PrintIndividualKitchenReceiptComponent>(item)?.Enabled ?? false;
-                        diffProduct.IsDeleted = item.IsDeleted ?? false;
-                        diffProduct.IsDisabled = item.IsDisabled ?? false;
+                        diffItem.Allergens = menuDescription.GetComponentRecursive<AllergensComponent>(item)?.Allergens ?? 0;
+                        diffItem.Labels = menuDescription.GetComponentRecursive<LabelsComponent>(item)?.Labels ?? 0;
+                        diffItem.GroupOnReceipt = menuDescription.GetComponentRecursive<GroupOnReceiptComponent>(item)?.Enabled ?? false;
+                        diffItem.PrintIndividualKitchenReceipt = menuDescription.GetComponentRecursive<PrintIndividualKitchenReceiptComponent>(item)?.Enabled ?? false;
+                        diffItem.IsDeleted = item.IsDeleted ?? false;
+                        diffItem.IsDisabled = item.IsDisabled ?? false;
 
-                        return diffProduct;
+                        return diffItem;
                     }
 
                     List<MenuDiffPrice> GenerateProductPrices(Item item)
@@ -251,7 +251,7 @@ internal class MenuDiffEngine : IMenuDiffEngine
                             new
                             {
                                 PricingInformation = item.GetPricingInformation(item.TaxId!.Value, item.Price ?? 0, salesChannelId, i), SalesAreaId = i
-                            }).Out(i => i, out _)
+                            })
                             .Select(i =>
                                 new MenuDiffPrice
                                 {

@@ -46,22 +46,21 @@ namespace DalleRio.Application.Menu.Serializers
 		//Write is called for each component
 		public override void Write( Utf8JsonWriter writer, IComponent component, JsonSerializerOptions options )
 		{
-			var commandType = ComponentMap.GetComponentType( component.GetType() );
+			var componentType = ComponentMap.GetComponentType( component.GetType() );
 
 			// Ignored types write nothing at all, not even null.
-			if( commandType == ComponentTypes.Ignore )
+			if( componentType == ComponentTypes.Ignore )
 				return;
 
-			if( commandType == ComponentTypes.Unknown )
+			if( componentType == ComponentTypes.Unknown )
 				throw new NotImplementedException( "A component of type '" + component.GetType().FullName + "' with commandtype 'Unknown' is encountered. Please add a [ComponentType(...)] to the component. Use 'ComponentTypes.Ignore' if you wish that the component should not be serialized." );
 
 			writer.WriteStartObject();
-			writer.WriteNumber( "type", ( Int32 )commandType );
+			writer.WriteNumber( "type", ( Int32 )componentType );
 			writer.WritePropertyName( "data" );
-			var type = component.GetType();
 			// Serializes by the runtime type so the concrete component's properties are written,
 			// not just IComponent's.
-			JsonSerializer.Serialize( writer, component, type, MenuJsonSerializer.JsonSerializerOptions );
+			JsonSerializer.Serialize( writer, component, component.GetType(), MenuJsonSerializer.JsonSerializerOptions );
 			writer.WriteEndObject();
 		}
 	}
