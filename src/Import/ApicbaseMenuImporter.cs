@@ -3,6 +3,7 @@ using DalleRio.Application.Menu.Components;
 using DalleRio.Application.Menu.Composition;
 using DalleRio.Application.Menu.Import.Models;
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
@@ -123,7 +124,7 @@ namespace DalleRio.Application.Menu.Import
 					recipe.Name,
 					recipe.Description,
 					recipe.CurrentSellPrice?.pricing ?? 0,
-					recipe.Tax.IsNullOrEmpty() ? defaultTax : decimal.Parse( recipe.Tax!, System.Globalization.CultureInfo.InvariantCulture ),
+					recipe.Tax.IsNullOrEmpty() ? defaultTax : decimal.Parse( recipe.Tax!, CultureInfo.InvariantCulture ),
 					recipe.MainImage?.full_image_url,
 					recipe.Id,
 					null,
